@@ -177,7 +177,7 @@ public class HPInfoScreen : Form
 	private static void GetContents()
 	{
 
-		RegistryKey localKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "");//should get local machine name
+		RegistryKey localKey = Registry.LocalMachine;
         // The native key and the WOW6432Node key are both scanned. Nothing removes duplicates, so
         // a tool listed under both fills two slots.
         string[] regKey = new string[] {"SOFTWARE\\HPQ\\{4264742F-0322-4ba5-9657-A798C5C37AD6}\\Main",
@@ -221,6 +221,7 @@ public class HPInfoScreen : Form
 						PopUpMsg = RegP.GetValue("Description").ToString();
 						HoverIconPath = RegP.GetValue("IconHoverPath").ToString();
 						IconPath = RegP.GetValue("IconPath").ToString();
+						ParameterStream = "";
 						if (RegP.GetValue("Parameters") != null)
 							ParameterStream = RegP.GetValue("Parameters").ToString();
 						// Empty values, or a command or image file that does not exist, skip the
