@@ -76,8 +76,9 @@ public class HPInfoCenterExTests
 	{
 		Register(MainKey, "alpha");
 		Register(MainKey, "gone").SetValue("Command", "/nonexistent/tool");
-		Register(Wow6432Key, "beta").CreateSubKey("EN").SetValue("Name", "Beta Tool");
-		Registry.LocalMachine.OpenSubKey(Wow6432Key + "\\beta\\EN", true).SetValue("Description", "Beta");
+		RegistryKey localized = Register(Wow6432Key, "beta").CreateSubKey("EN");
+		localized.SetValue("Name", "Beta Tool");
+		localized.SetValue("Description", "Beta");
 
 		using (HPInfoScreen screen = Open())
 		{

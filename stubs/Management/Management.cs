@@ -51,15 +51,11 @@ namespace System.Management
                 && Convert.ToInt32(request["Command"]) == 1
                 && Convert.ToInt32(request["CommandType"]) == 0x0D;
             ManagementBaseObject answer = new ManagementBaseObject();
+            byte[] data = new byte[commandB ? state.Length / 2 : 0];
+            for (int i = 0; i < data.Length; i++)
+                data[i] = Convert.ToByte(state.Substring(2 * i, 2), 16);
             answer["rwReturnCode"] = commandB ? 0 : CommandNotAvailable;
-            answer["Data"] = new byte[0];
-            if (commandB)
-            {
-                byte[] data = new byte[state.Length / 2];
-                for (int i = 0; i < data.Length; i++)
-                    data[i] = Convert.ToByte(state.Substring(2 * i, 2), 16);
-                answer["Data"] = data;
-            }
+            answer["Data"] = data;
             ManagementBaseObject outParameters = new ManagementBaseObject();
             outParameters["OutData"] = answer;
             return outParameters;
