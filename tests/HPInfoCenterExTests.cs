@@ -74,7 +74,7 @@ public class HPInfoCenterExTests
 	[Fact]
 	public void CollectsAndShowsTools()
 	{
-		Register(MainKey, "alpha");
+		Register(MainKey, "alpha").CreateSubKey("EN").SetValue("Description", "Alpha");
 		Register(MainKey, "gone").SetValue("Command", "/nonexistent/tool");
 		RegistryKey localized = Register(Wow6432Key, "beta").CreateSubKey("EN");
 		localized.SetValue("Name", "Beta Tool");

@@ -14,6 +14,7 @@ public class HPInfoScreen : Form
     // Display IXVEVO Header
     PictureBox	Banner = new PictureBox();
     PictureBox	BttmImg = new PictureBox();
+    ToolTip	ToolT = new ToolTip();
     Button[]	ButtonImgArray = new Button[ICONARRAY_MAXLNGTH];
     Button[]	ButtonTxtArray = new Button[ICONARRAY_MAXLNGTH];
     /// <summary>
@@ -243,7 +244,7 @@ public class HPInfoScreen : Form
 							}
                             RegKeyP = regKey[ik];
                             RegKeyP += "\\";
-                            RegKeyP += ObjName;
+                            RegKeyP += s;
                             RegKeyP += "\\";
 							regKeyN = RegKeyP + AppN;
 							
@@ -258,9 +259,10 @@ public class HPInfoScreen : Form
 							if (AppP != null)
 							{
 								// A localized subkey replaces the name and the description taken
-								// from the main key.
-								ObjName = AppP.GetValue("Name").ToString();
-								PopUpMsg = AppP.GetValue("Description").ToString();
+								// from the main key, where it holds them.
+								ObjName = AppP.GetValue("Name", ObjName).ToString();
+								PopUpMsg = AppP.GetValue("Description", PopUpMsg).ToString();
+								AppP.Close();
 								// Once twelve slots are full, further entries are dropped without
 								// notice.
 								if (iFilledIconArraySize<ICONARRAY_MAXLNGTH)
@@ -280,7 +282,9 @@ public class HPInfoScreen : Form
 						}
 					}					
 						
+					if (RegP != null) RegP.Close();
 				}
+				rApps.Close();
 			}
 		}
 		else
@@ -390,12 +394,12 @@ public class HPInfoScreen : Form
 		index=System.Int32.Parse(Img.Name);
 		// The image is cleared first, so a hover image that fails to load leaves the button blank
 		// rather than showing the old one.
+		if (Img.Image != null) Img.Image.Dispose();
 		Img.Image=null;
 		try
 		{
 			Img.Image = new Bitmap(IconArray[index].IconHoverPath);
 			Img.Cursor = Cursors.Hand;
-			ToolTip ToolT = new ToolTip();
 			ToolT.SetToolTip(Img, IconArray[index].PopUpMsg);
 			ToolT.InitialDelay=500;
 			ToolT.ReshowDelay=100;
@@ -409,6 +413,7 @@ public class HPInfoScreen : Form
 		Button Img = (Button) imgbutton;
 		int index;
 		index=System.Int32.Parse(Img.Name);
+		if (Img.Image != null) Img.Image.Dispose();
 		Img.Image=null;
 		try
 		{
@@ -421,17 +426,20 @@ public class HPInfoScreen : Form
 		Button Img = (Button) imgbutton;
 		int index;
 		index=System.Int32.Parse(Img.Name);
-		// Purple marks the caption as visited, like a followed link, even when the start fails.
-		ButtonTxtArray[index].ForeColor=Color.Purple;
 		try
 		{
 			System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo();
 			psi.FileName = IconArray[index].FileName;
 			psi.Arguments=IconArray[index].Parameters;
-			// Start errors, such as a missing or refused program, are swallowed without a message.
 			System.Diagnostics.Process.Start(psi);
+			// Purple marks the caption as visited, like a followed link, once the tool has started.
+			ButtonTxtArray[index].ForeColor=Color.Purple;
 		}
-		catch{}
+		catch (System.Exception ex)
+		{
+			// Start errors, such as a missing or refused program, are shown.
+			MessageBox.Show(ex.Message,"IXVEVO Info Center");
+		}
 	}
 
 
@@ -443,6 +451,7 @@ public class HPInfoScreen : Form
 		index=System.Int32.Parse(Txt.Name);
 		Txt.Cursor = Cursors.Hand;
 		// Hovering a caption highlights the icon with the same index.
+		if (ButtonImgArray[index].Image != null) ButtonImgArray[index].Image.Dispose();
 		ButtonImgArray[index].Image=null;
 		try
 		{
@@ -457,6 +466,7 @@ public class HPInfoScreen : Form
 		int index;
 		index=System.Int32.Parse(Txt.Name);
 		Txt.BackColor=Color.White;
+		if (ButtonImgArray[index].Image != null) ButtonImgArray[index].Image.Dispose();
 		ButtonImgArray[index].Image=null;
 		
 		try
@@ -473,15 +483,18 @@ public class HPInfoScreen : Form
 		int index;
 		index=System.Int32.Parse(Txt.Name);
 		Txt.BackColor=Color.White;
-		ButtonTxtArray[index].ForeColor=Color.Purple;
 		try
 		{
 			System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo();
 			psi.FileName = IconArray[index].FileName;
 			psi.Arguments=IconArray[index].Parameters;
 			System.Diagnostics.Process.Start(psi);
+			ButtonTxtArray[index].ForeColor=Color.Purple;
 		}
-		catch{}
+		catch (System.Exception ex)
+		{
+			MessageBox.Show(ex.Message,"IXVEVO Info Center");
+		}
 
 	}
 
