@@ -29,8 +29,7 @@ namespace Is2008Unit
                     // build the input data for hpqBIOSInt128 to get the commandB state
                     //
                     ManagementPath biosPath = new ManagementPath();
-                    ManagementObject obj = dtc;
-                    obj.Get();
+                    dtc.Get();
                     biosPath.ClassName = "hpqBDataIn";
                     biosPath.NamespacePath = "root\\wmi";
                     ManagementClass biosObj = new ManagementClass(biosPath);
@@ -42,9 +41,9 @@ namespace Is2008Unit
                     //
                     // invoke method for get commandB state
                     //
-                    ManagementBaseObject inParams = obj.GetMethodParameters("hpqBIOSInt128");
+                    ManagementBaseObject inParams = dtc.GetMethodParameters("hpqBIOSInt128");
                     inParams["InData"] = classInst;
-                    ManagementBaseObject outParams = obj.InvokeMethod("hpqBIOSInt128", inParams, null);
+                    ManagementBaseObject outParams = dtc.InvokeMethod("hpqBIOSInt128", inParams, null);
                     ManagementBaseObject outBios = (ManagementBaseObject)outParams["OutData"];
                     uint ret = (uint)outBios["rwReturnCode"];
                     if (ret == 0)
