@@ -195,9 +195,8 @@ public class HPInfoScreen : Form
 			string regKeyN="";
 		RegistryKey RegP=null;
 
-		int keyCount = 2;
 		int maxcount = 40;
-		for (int ik = 0; ik < keyCount; ik++)
+		for (int ik = 0; ik < regKey.Length; ik++)
 		{
 		if (regKey[ik] != null)
 		{
@@ -216,7 +215,7 @@ public class HPInfoScreen : Form
 						if (s.Length > maxcount)
 							ObjName = s.Substring (0,maxcount-1);
 						else
-							ObjName = s.ToString();
+							ObjName = s;
 						
 						FileName = RegP.GetValue("Command").ToString();
 						PopUpMsg = RegP.GetValue("Description").ToString();
@@ -233,7 +232,7 @@ public class HPInfoScreen : Form
 						// Only Portuguese and Chinese use the full culture name. For example,
 						// de-DE gives "de", pt-BR gives "pt-BR", zh-HK gives "zh-TW" and zh-Hans
 						// gives "zh-CHS".
-						AppN = System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.ToString();
+						AppN = System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
 						if (String.Compare(AppN, "pt", true) == 0 || String.Compare(AppN, "zh", true) == 0)
 							{
 								AppN = System.Threading.Thread.CurrentThread.CurrentUICulture.ToString();
@@ -366,7 +365,7 @@ public class HPInfoScreen : Form
 		
 		 ButtonImgArray[index] = new Button();
 		 // Row tops: slot 4 at 102 + 150*4/4 = 252, slot 8 at 102 + 300 = 402.
-		 ButtonImgArray[index].Top = ButtonImgArray[0].Top + 150*index/4;
+		 ButtonImgArray[index].Top = ButtonImgArray[0].Top + 150*index/MAX_ICON_IN_ROW;
 		 ButtonImgArray[index].Left = ButtonImgArray[0].Left;
 		 ButtonImgArray[index].Width = ButtonImgArray[0].Width;
 		 ButtonImgArray[index].Height = ButtonImgArray[0].Height;
@@ -378,7 +377,7 @@ public class HPInfoScreen : Form
 		
 		 ButtonTxtArray[index] = new Button();
 		 // The captions follow the same steps: 212, 362 and 512.
-		 ButtonTxtArray[index].Top = ButtonTxtArray[0].Top + 150*index/4;
+		 ButtonTxtArray[index].Top = ButtonTxtArray[0].Top + 150*index/MAX_ICON_IN_ROW;
 		 ButtonTxtArray[index].Left = ButtonTxtArray[0].Left;
 		 ButtonTxtArray[index].Width = ButtonTxtArray[0].Width;
 		 ButtonTxtArray[index].Height = ButtonTxtArray[0].Height;
@@ -460,9 +459,9 @@ public class HPInfoScreen : Form
 		catch{}
 	}
 	
-	private void buttonTxtLeave(object imgbutton, System.EventArgs e)
+	private void buttonTxtLeave(object txtbutton, System.EventArgs e)
 	{
-		Button Txt = (Button) imgbutton;
+		Button Txt = (Button) txtbutton;
 		int index;
 		index=System.Int32.Parse(Txt.Name);
 		Txt.BackColor=Color.White;
@@ -477,9 +476,9 @@ public class HPInfoScreen : Form
 
 	}
 	
-	private void buttonTxtClick(object imgbutton, System.EventArgs e)
+	private void buttonTxtClick(object txtbutton, System.EventArgs e)
 	{
-		Button Txt = (Button) imgbutton;
+		Button Txt = (Button) txtbutton;
 		int index;
 		index=System.Int32.Parse(Txt.Name);
 		Txt.BackColor=Color.White;
